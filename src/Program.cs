@@ -1,0 +1,20 @@
+using System;
+using System.Windows.Forms;
+using MSIFoundationLibrary.InvokeApplication;
+
+namespace GPS_Switch
+{
+    static class Program
+    {
+        /// <summary>
+        /// 應用程式的主要進入點。
+        /// </summary>
+        [STAThread]
+        static void Main()
+        {
+            Application.EnableVisualStyles();
+            Application.SetCompatibleTextRenderingDefault(false);
+            Application.Run(new GPSSWITCH());
+        }
+    }
+}
