@@ -17,7 +17,7 @@ namespace GPS_Switch.Tests
 
         string Values => Path.Combine(registry, "LocalMachine", "software", "wow6432node", "o-easy", "values.xml");
         string State => File.ReadAllText(Path.Combine(Dir, "devcon.state")).Trim();
-        string Log => File.ReadAllText(Path.Combine(Dir, "devcon.log"));
+        string Log => File.Exists(Path.Combine(Dir, "devcon.log")) ? File.ReadAllText(Path.Combine(Dir, "devcon.log")) : "";
 
         void Start(string enableGps)
         {

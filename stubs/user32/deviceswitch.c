@@ -36,9 +36,14 @@ int main(int argc, char **argv)
         fprintf(stderr, "no X display\n");
         return 1;
     }
-    /* the program may still be starting */
-    for (i = 0; i < 50 && !(gps = FindWindow(NULL, "GPSSWITCH")); i++)
+    /* the program may still be starting, and Mono replaces the form's first window: wait for one that stays */
+    for (i = 0; i < 50; i++) {
+        long found = FindWindow(NULL, "GPSSWITCH");
+        if (found && found == gps)
+            break;
+        gps = found;
         usleep(200000);
+    }
     if (!gps) {
         fprintf(stderr, "no GPSSWITCH window\n");
         return 1;
