@@ -100,6 +100,7 @@ namespace GPS_Switch
                    if (RegKey.GetValue("EnableGPS").ToString().Equals("1"))
                     {
                         RegKey.SetValue("EnableGPS", "0", RegistryValueKind.String);
+                        GPS_Ctrl("disable", true);
                    } 
                    else if(RegKey.GetValue("EnableGPS").ToString().Equals("0"))
                     {
@@ -136,6 +137,8 @@ namespace GPS_Switch
                 Company.StartInfo.CreateNoWindow = true;
                 Company.Start();
                 string str = Company.StandardOutput.ReadToEnd();
+                Company.StandardOutput.Close();
+                Company.Dispose();
 
                 if (sync)
                 {
@@ -161,19 +164,21 @@ namespace GPS_Switch
         {
             try
             {
-                ServiceController sc = new ServiceController(serviceName);
-                string status =sc.Status.ToString();
-                if (status == "Running")
+                using (ServiceController sc = new ServiceController(serviceName))
                 {
-                    if (argu == "disable")
+                    string status =sc.Status.ToString();
+                    if (status == "Running")
                     {
-                        sc.Stop();
-                    }
-                }else if (status == "Stopped")
-                {
-                    if (argu == "enable")
+                        if (argu == "disable")
+                        {
+                            sc.Stop();
+                        }
+                    }else if (status == "Stopped")
                     {
-                        sc.Start();
+                        if (argu == "enable")
+                        {
+                            sc.Start();
+                        }
                     }
                 }
             }

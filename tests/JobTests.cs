@@ -65,15 +65,15 @@ namespace GPS_Switch.Tests
         }
 
         [Theory]
-        [InlineData(null, true)]
-        [InlineData("0", true)]
-        [InlineData("1", false)]
-        public void StartSetsEnableGpsToZeroAndDisablesTheDeviceUnlessItWasOne(string enableGps, bool disabled)
+        [InlineData(null)]
+        [InlineData("0")]
+        [InlineData("1")]
+        public void StartSetsEnableGpsToZeroAndDisablesTheDevice(string enableGps)
         {
             Start(enableGps);
             DeviceSwitch("sync");
             Assert.Equal("0", EnableGps("0"));
-            Assert.Equal(disabled, Log.StartsWith("disable "));
+            Assert.StartsWith("disable ", Log);
         }
 
         [Fact]
@@ -106,7 +106,9 @@ namespace GPS_Switch.Tests
         [InlineData("resume")]
         public void PowerBroadcastDisablesTheDevice(string command)
         {
-            Start("1");
+            Start(null);
+            DeviceSwitch("sync");
+            File.WriteAllText(Path.Combine(Dir, "devcon.state"), "running");
             Assert.Equal("no WM_GPS_SYNC", DeviceSwitch(command));
             Assert.Equal("disabled", State);
         }
