@@ -118,27 +118,27 @@ namespace GPS_Switch
         {
             try
             {
-                Process Company = new Process();
+                Process devcon = new Process();
                 if (IntPtr.Size == 8)
                 {
                     // 64-bit
-                    Company.StartInfo.FileName = Application.StartupPath + "\\devcon64.exe";
+                    devcon.StartInfo.FileName = Application.StartupPath + "\\devcon64.exe";
                 }
                 else
                 {
                     // 32-bit
-                    Company.StartInfo.FileName = Application.StartupPath + "\\devcon32.exe";
+                    devcon.StartInfo.FileName = Application.StartupPath + "\\devcon32.exe";
                 }
                 
-                Company.StartInfo.Arguments = argu + deviceID;
-                Company.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
-                Company.StartInfo.UseShellExecute = false;
-                Company.StartInfo.RedirectStandardOutput = true;
-                Company.StartInfo.CreateNoWindow = true;
-                Company.Start();
-                string str = Company.StandardOutput.ReadToEnd();
-                Company.StandardOutput.Close();
-                Company.Dispose();
+                devcon.StartInfo.Arguments = argu + deviceID;
+                devcon.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
+                devcon.StartInfo.UseShellExecute = false;
+                devcon.StartInfo.RedirectStandardOutput = true;
+                devcon.StartInfo.CreateNoWindow = true;
+                devcon.Start();
+                string str = devcon.StandardOutput.ReadToEnd();
+                devcon.StandardOutput.Close();
+                devcon.Dispose();
 
                 if (sync)
                 {
