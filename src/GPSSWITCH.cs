@@ -19,7 +19,7 @@ namespace GPS_Switch
         protected override void WndProc(ref System.Windows.Forms.Message m)
         {
             // turn off GPS on suspend and resume
-            if (m.Msg == (int)WM_POWERBROADCAST)
+            if (m.Msg == WM_POWERBROADCAST)
             {
                 // check if enter resume mode
                 if ((int)m.WParam == PBT_APMRESUMESUSPEND)
@@ -33,7 +33,7 @@ namespace GPS_Switch
                 }
             }
 
-            if (m.Msg == (int)WM_GPS_SYNC)
+            if (m.Msg == WM_GPS_SYNC)
             {
                 if ((int)m.LParam == 0x00000002)
                 {
@@ -44,7 +44,7 @@ namespace GPS_Switch
                 }
             }
 
-            if (m.Msg == (int)WM_GPS_SWITCH)
+            if (m.Msg == WM_GPS_SWITCH)
             {
                 if(m.LParam.ToInt32() == 1)
                 {
